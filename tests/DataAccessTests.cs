@@ -1,0 +1,36 @@
+using System.Data.SqlClient;
+using Xunit;
+
+namespace StatisticsAggregator.Tests
+{
+    public class DataAccessTests
+    {
+        [Fact]
+        public void SqlAuthenticationConnectsToMasterWithTheProductName()
+        {
+            var sb = new SqlConnectionStringBuilder(DataAccess.GetConnectionString(
+                SessionInfo.SQL_AUTHENTICATION, "sa", "secret", "db1", "sales", 15));
+
+            Assert.Equal("db1", sb.DataSource);
+            Assert.Equal("sa", sb.UserID);
+            Assert.Equal("secret", sb.Password);
+            Assert.Equal("master", sb.InitialCatalog);
+            Assert.Equal("Back end", sb.ApplicationName);
+        }
+
+        [Fact]
+        public void OtherAuthenticationTypesSetNoUser()
+        {
+            var windows = new SqlConnectionStringBuilder(DataAccess.GetConnectionString(
+                SessionInfo.WINDOWS_AUTHENTICATION, "sa", "secret", "db1", "master", 15));
+            var neither = new SqlConnectionStringBuilder(DataAccess.GetConnectionString(
+                "Other", "sa", "secret", "db1", "master", 15));
+
+            Assert.True(windows.IntegratedSecurity);
+            Assert.Equal("", windows.UserID);
+            Assert.False(neither.IntegratedSecurity);
+            Assert.Equal("", neither.UserID);
+            Assert.Equal("", neither.Password);
+        }
+    }
+}
