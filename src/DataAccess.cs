@@ -87,6 +87,7 @@ namespace StatisticsAggregator
                 // Open throws on a bad server name, bad credentials or a timeout, and the caller
                 // sees that exception.
                 conn.Open();
+                TestLoginPermission(conn);
                 sqlVer = TestServerVersion(conn);
 
                 conn.Close();

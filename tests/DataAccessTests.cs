@@ -1,10 +1,16 @@
+using System;
 using System.Data.SqlClient;
+using SqlServerStandIn;
 using Xunit;
 
 namespace StatisticsAggregator.Tests
 {
     public class DataAccessTests
     {
+        private static readonly int Port = Server.Start(0, "11.0.2100", new[] {
+            "admin:secret:ALTER ANY EVENT SESSION,VIEW SERVER STATE",
+            "viewer:secret:VIEW SERVER STATE" });
+
         [Fact]
         public void SqlAuthenticationConnectsToMasterWithTheProductName()
         {
@@ -31,6 +37,21 @@ namespace StatisticsAggregator.Tests
             Assert.False(neither.IntegratedSecurity);
             Assert.Equal("", neither.UserID);
             Assert.Equal("", neither.Password);
+        }
+
+        [Fact]
+        public void LoginWithBothPermissionsGetsTheMajorVersion()
+        {
+            Assert.Equal(11, DataAccess.TestConnectionString(DataAccess.GetConnectionString(
+                SessionInfo.SQL_AUTHENTICATION, "admin", "secret", "localhost," + Port, "master", 15)));
+        }
+
+        [Fact]
+        public void LoginLackingAPermissionIsRefused()
+        {
+            var ex = Assert.Throws<Exception>(() => DataAccess.TestConnectionString(DataAccess.GetConnectionString(
+                SessionInfo.SQL_AUTHENTICATION, "viewer", "secret", "localhost," + Port, "master", 15)));
+            Assert.StartsWith("In order to run an event session", ex.Message);
         }
     }
 }
