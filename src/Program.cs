@@ -16,9 +16,9 @@ namespace StatisticsAggregator
             string authType = args.Length > 1 ? SessionInfo.SQL_AUTHENTICATION : SessionInfo.WINDOWS_AUTHENTICATION;
             string user = args.Length > 1 ? args[1] : null;
             string pwd = args.Length > 2 ? args[2] : null;
-            string connString = DataAccess.GetConnectionString(authType, user, pwd, args[0], "master", 15);
             try
             {
+                string connString = DataAccess.GetConnectionString(authType, user, pwd, args[0], "master", 15);
                 Console.WriteLine("SQL Server major version: " + DataAccess.TestConnectionString(connString));
             }
             catch (Exception ex)
