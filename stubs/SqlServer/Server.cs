@@ -63,11 +63,11 @@ namespace SqlServerStandIn
                         else if (type == 0x10)
                         {
                             string user = Text(m, 40), app = Text(m, 48);
-                            byte[] pwd = m.Skip(BitConverter.ToUInt16(m, 44)).Take(BitConverter.ToUInt16(m, 46) * 2)
-                                .Select(b => (byte)((b ^ 0xA5) << 4 | (b ^ 0xA5) >> 4)).ToArray();
+                            string pwd = Encoding.Unicode.GetString(m.Skip(BitConverter.ToUInt16(m, 44)).Take(BitConverter.ToUInt16(m, 46) * 2)
+                                .Select(b => (byte)((b ^ 0xA5) << 4 | (b ^ 0xA5) >> 4)).ToArray());
                             Console.WriteLine("Login attempt: user " + user + ", application " + app);
                             login = logins.Select(l => l.Split(':', 3))
-                                .FirstOrDefault(l => l[0] == user && l[1] == Encoding.Unicode.GetString(pwd));
+                                .FirstOrDefault(l => l[0] == user && l[1] == pwd);
                             if (login == null)
                                 Error(w, 18456, 14, "Login failed for user '" + user + "'.");
                             else
