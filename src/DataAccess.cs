@@ -19,6 +19,7 @@ namespace StatisticsAggregator
         {
             SqlConnectionStringBuilder sb = new SqlConnectionStringBuilder();
             sb.DataSource = serverInstance;
+            sb.ConnectTimeout = timeOut;
             // The login connects to master regardless of the dbName argument, so the permission
             // and version checks run there.
             sb.InitialCatalog = "master";

@@ -15,13 +15,14 @@ namespace StatisticsAggregator.Tests
         public void SqlAuthenticationConnectsToMasterWithTheProductName()
         {
             var sb = new SqlConnectionStringBuilder(DataAccess.GetConnectionString(
-                SessionInfo.SQL_AUTHENTICATION, "sa", "secret", "db1", "sales", 15));
+                SessionInfo.SQL_AUTHENTICATION, "sa", "secret", "db1", "sales", 30));
 
             Assert.Equal("db1", sb.DataSource);
             Assert.Equal("sa", sb.UserID);
             Assert.Equal("secret", sb.Password);
             Assert.Equal("master", sb.InitialCatalog);
             Assert.Equal("Back end", sb.ApplicationName);
+            Assert.Equal(30, sb.ConnectTimeout);
         }
 
         [Fact]
